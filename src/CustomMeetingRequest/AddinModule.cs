@@ -102,6 +102,24 @@ namespace CustomMeetingRequest
     }
     #endregion
 
+    private void AddinModule_AddinInitialize(object sender, System.EventArgs e)
+    {
+    }
+
+    /// <summary>
+    /// Releases what the module holds: the item sink is disconnected, and the cached template body
+    /// and the template item are dropped.
+    /// </summary>
+    private void AddinModule_AddinFinalize(object sender, System.EventArgs e)
+    {
+      if (outlookItemEvents != null && outlookItemEvents.IsConnected)
+      {
+        outlookItemEvents.RemoveConnection();
+      }
+      wFormattedText = null;
+      AppointmentItemTemplate = null;
+    }
+
     //*********************************************************
     // Put your initialization code into the AddinStartupComplete event handler
     //*********************************************************
@@ -374,6 +392,7 @@ namespace CustomMeetingRequest
       this.AddinFinalize += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinFinalize);
       this.AddinInitialize += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinInitialize);
       this.AddinStartupComplete += new AddinExpress.MSO.ADXEvents_EventHandler(this.AddinModule_AddinStartupComplete);
+      this.adxOutlookAppEvents1.ItemLoad += new AddinExpress.MSO.ADXOlItemLoad_EventHandler(this.DoItemLoad);
     }
     #endregion
     protected override void Dispose(bool disposing)

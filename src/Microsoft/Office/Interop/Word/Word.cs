@@ -19,6 +19,11 @@ namespace Microsoft.Office.Interop.Word
         Range Range([In, Optional, MarshalAs(UnmanagedType.Struct)] ref object Start, [In, MarshalAs(UnmanagedType.Struct), Optional] ref object End);
     }
 
+    [ComImport, Guid("0002096B-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface Document : _Document
+    {
+    }
+
     /// <summary>
     /// FormattedText is both read as the copy source and read on the target to obtain the paste
     /// range; Copy and Paste use the system clipboard.
