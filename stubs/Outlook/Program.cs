@@ -19,8 +19,9 @@ namespace OutlookStandIn
     [STAThread]
     public static void Main(string[] args)
     {
-      Type[] types = Assembly.LoadFrom(args[args[0].EndsWith("register") ? 1 : 0]).GetExportedTypes();
-      if (args[0].EndsWith("register"))
+      bool registration = args[0] == "register" || args[0] == "unregister";
+      Type[] types = Assembly.LoadFrom(args[registration ? 1 : 0]).GetExportedTypes();
+      if (registration)
       {
         // The registration tool's part: the class's [ComRegisterFunction] or [ComUnregisterFunction].
         Type attribute = args[0] == "register" ? typeof(ComRegisterFunctionAttribute) : typeof(ComUnregisterFunctionAttribute);
