@@ -90,6 +90,12 @@ namespace CustomMeetingRequest.Tests
         "Subject: " + Tag + "\nBody: Template body\n" +
         "Subject: " + Tag + " Plan\nBody: Template body\n" +
         "Subject: Lunch\nBody: \n", output);
+
+      // An empty template body cannot be copied; the user's clipboard must not be pasted instead.
+      string profile = Profile();
+      File.WriteAllText(Path.Combine(profile, "SharedTemplates", "Calendar", "CustomMeetingRequest"), "");
+      Clipboard.SetText("Unrelated");
+      Assert.EndsWith("Subject: " + Tag + " Review\nBody: \n", Run(Addin, profile, "Review"));
     }
 
     [Fact]

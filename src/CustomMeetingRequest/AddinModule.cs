@@ -298,11 +298,13 @@ namespace CustomMeetingRequest
 
           if (wFormattedText != null)
           {
+            bool blnCopied = false;
             try
             {
               // The paste below goes through the clipboard, so whatever the user had copied is
               // replaced.
               wFormattedText.Copy();
+              blnCopied = true;
             }
             catch
             {
@@ -318,7 +320,8 @@ namespace CustomMeetingRequest
             catch
             {
             }
-            if (wTplDoc != null)
+            // Without a copied template, the clipboard holds the user's own data: nothing is pasted.
+            if (wTplDoc != null && blnCopied)
             {
               wRange = null;
               try
