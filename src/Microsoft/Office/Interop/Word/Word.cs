@@ -1,9 +1,6 @@
 namespace Microsoft.Office.Interop.Word
 {
-    using System;
-    using System.Diagnostics.CodeAnalysis;
     using System.Reflection;
-    using System.Runtime.InteropServices.ComTypes;
     using System.Runtime.InteropServices;
     /// <summary>
     /// Local COM type equivalence declarations carry only the members this add-in calls; the GUID
