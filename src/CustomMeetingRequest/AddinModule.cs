@@ -315,7 +315,7 @@ namespace CustomMeetingRequest
             {
               // The new meeting's body is reached through its inspector's Word editor, which is
               // null when Word is not the editor.
-              wTplDoc = (ai.GetInspector.WordEditor as Microsoft.Office.Interop.Word.Document);
+              wTplDoc = ai.GetInspector.WordEditor as Microsoft.Office.Interop.Word.Document;
             }
             catch
             {
