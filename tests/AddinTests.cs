@@ -25,12 +25,12 @@ namespace CustomMeetingRequest.Tests
       Program.Main(new[] { "register", Addin });
     }
 
-    // A profile holding mailbox/folder/item, with the item's body "Template body".
-    static string Profile(string mailbox = "SharedTemplates", string folder = "Calendar", string item = "CustomMeetingRequest")
+    // A profile holding mailbox/folder/item, with the item's body "Template body" unless given.
+    static string Profile(string mailbox = "SharedTemplates", string folder = "Calendar", string item = "CustomMeetingRequest", string body = "Template body")
     {
       string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
       Directory.CreateDirectory(Path.Combine(dir, mailbox, folder));
-      File.WriteAllText(Path.Combine(dir, mailbox, folder, item), "Template body");
+      File.WriteAllText(Path.Combine(dir, mailbox, folder, item), body);
       return dir;
     }
 
@@ -92,10 +92,8 @@ namespace CustomMeetingRequest.Tests
         "Subject: Lunch\nBody: \n", output);
 
       // An empty template body cannot be copied; the user's clipboard must not be pasted instead.
-      string profile = Profile();
-      File.WriteAllText(Path.Combine(profile, "SharedTemplates", "Calendar", "CustomMeetingRequest"), "");
       Clipboard.SetText("Unrelated");
-      Assert.EndsWith("Subject: " + Tag + " Review\nBody: \n", Run(Addin, profile, "Review"));
+      Assert.EndsWith("Subject: " + Tag + " Review\nBody: \n", Run(Addin, Profile(body: ""), "Review"));
     }
 
     [Fact]
